@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace simTiming
+{
+    public partial class App : Application
+    {
+    }
+}

@@ -64,18 +64,14 @@ namespace simSpeedwayScoreboard
             }
         }
         /// <summary>
-        /// Builds on a copy of Result so rider times recorded during the race are kept while places
-        /// are reassigned.
+        /// Builds a new, empty result; rider times recorded during the race are kept by looking
+        /// each colour up in the old Result while places are reassigned.
         /// </summary>
         public void SetHeatResult(HelmetColour first, HelmetColour second, HelmetColour third,
                                     HelmetColour fourth, HelmetColour fith, HelmetColour sixth)
         {
             
             var newResult = new Dictionary<int,ResultInfo>();
-            foreach (var rider in Result)
-            {
-                newResult.Add(rider.Key, rider.Value);
-            }
 
             // Places are written in order; a DNF leaves its place absent rather than empty.
             SetHeatResultRider(1, first, newResult);
@@ -112,7 +108,6 @@ namespace simSpeedwayScoreboard
                         RaceTime = TimeSpan.Zero,
                         RiderID = RiderIds[helmetColour]
                     };
-                    // Add throws if the place already exists in the copied result.
                     newResult.Add(place, notOnTrackRider);
                 }
             }

@@ -147,14 +147,16 @@ namespace simSpeedwayScoreboard
                             {
                                 // perform any transponder replacements
                                 if (scoreboard.TransponderReplacements.ContainsKey(scoreboard.CurrentHeatNumber) &&
-                                    scoreboard.TransponderReplacements[scoreboard.CurrentHeatNumber].Any(x => x.Item1 == passingMessage.TransponderID))
+                                    scoreboard.TransponderReplacements[scoreboard.CurrentHeatNumber].Any(x => x.Item2 == passingMessage.TransponderID))
                                 {
                                     // The override list is chosen by the current heat number.
-                                    // Overrides recorded for other heats never apply here. Single
-                                    // throws if this heat has two overrides for the same replaced
-                                    // transponder, so a duplicate TransponderOverride message for
-                                    // a heat stops the rebuild.
-                                    passingMessage.TransponderID = scoreboard.TransponderReplacements[scoreboard.CurrentHeatNumber].Single(x => x.Item1 == passingMessage.TransponderID).Item2;
+                                    // Overrides recorded for other heats never apply here. A
+                                    // crossing of the replacing transponder counts for the rider
+                                    // whose own transponder is replaced. Single throws if this
+                                    // heat has two overrides for the same replacing transponder,
+                                    // so a duplicate TransponderOverride message for a heat stops
+                                    // the rebuild.
+                                    passingMessage.TransponderID = scoreboard.TransponderReplacements[scoreboard.CurrentHeatNumber].Single(x => x.Item2 == passingMessage.TransponderID).Item1;
                                 }
 
                                 // if last heat has result, ignore passing within 2 minutes
@@ -383,8 +385,8 @@ namespace simSpeedwayScoreboard
 
         /// <summary>
         /// The search covers heats whose status is run. For each rider in those heats it looks at
-        /// laps from every heat that rider rode, not only the heat being checked. The heat number
-        /// reported is the heat where the rider was found. If laps tie, the first one found is
+        /// the laps that rider rode in the heat being checked, so the heat number reported is the
+        /// heat of the lap. If laps tie, the first one found is
         /// kept, because only a strictly faster lap replaces it. With no laps found, the result is
         /// an empty string, and that empty string is still added to FunFacts.
         /// </summary>
@@ -404,7 +406,7 @@ namespace simSpeedwayScoreboard
                         continue;
                     }
 
-                    foreach (var laps in rider.Laps.Values)
+                    foreach (var laps in rider.Laps.Where(x => x.Key == heat.Key).Select(x => x.Value))
                     {
                         foreach (var lap in laps)
                         {
@@ -897,7 +899,7 @@ namespace simSpeedwayScoreboard
         /// </summary>
         public static T DeserializeFromXml<T>(string xml)
         {
-            var knownTypes = new List<Type>() { typeof(HeatResultMessage), typeof(HeatStartMessage), typeof(PassingMessage), typeof(RiderReplacementMessage), typeof(SetupMessage),typeof(DisplayRiderLapsMessage),typeof(DetectorEnableMessage),typeof(PracticeModeMessage),typeof(DisplayLineupMessage)};
+            var knownTypes = new List<Type>() { typeof(HeatResultMessage), typeof(HeatStartMessage), typeof(PassingMessage), typeof(RiderReplacementMessage), typeof(SetupMessage),typeof(DisplayRiderLapsMessage),typeof(TransponderOverrideMessage),typeof(DetectorEnableMessage),typeof(PracticeModeMessage),typeof(DisplayLineupMessage)};
             DataContractSerializer serializer = new DataContractSerializer(typeof(T), knownTypes);
 
             using (StringReader stringReader = new StringReader(xml))

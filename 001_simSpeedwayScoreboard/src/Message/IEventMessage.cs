@@ -1,0 +1,10 @@
+using System;
+
+namespace simSpeedwayScoreboard.Message
+{
+    public interface IEventMessage
+    {
+        EventMessageType MessageType { get; }
+        DateTime DateTime { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace simSpeedwayScoreboard
+{
+    public enum TransponderStatus
+    {
+        None,
+        Detected
+    }
+}

@@ -25,6 +25,9 @@ namespace simTiming
                 {
                     heatStartMessageTime = heatStartMessage.DateTime;
                     viewModel.HeatStartTime = heatStartMessageTime;
+                    // Laps counted for an earlier heat are dropped.
+                    riderPassCounts.Clear();
+                    riderLastPassingTime.Clear();
                 }
 
                 if (eventMessage is PassingMessage passingMessage)

@@ -19,6 +19,7 @@ public partial class X2AdaptorAdmin : Window
 
     private void Window_Loaded(object sender, RoutedEventArgs e)
     {
+        txtUsername.Text = Properties.Settings.Default.X2Username;
         // The stored password is kept encrypted; an empty setting leaves the box blank.
         string encryptedPassword = Properties.Settings.Default.X2Password;
         if (!string.IsNullOrEmpty(encryptedPassword))
@@ -34,7 +35,8 @@ public partial class X2AdaptorAdmin : Window
     {
         // Encrypt the password before saving it
         string encryptedPassword = EncryptionHelper.EncryptString(txtPassword.Password);
-        // Saving persists only the password; host and username fields are not written here.
+        // Saving persists the username and password; the host field is not written here.
+        Properties.Settings.Default.X2Username = txtUsername.Text;
         Properties.Settings.Default.X2Password = encryptedPassword;
         Properties.Settings.Default.Save();
     }

@@ -32,9 +32,9 @@ namespace simSpeedwayScoreboard
                         {
                             var setupMessage = (SetupMessage)eventMessage;
 
-                            // Either flag puts the meeting in individual format. Only individual
+                            // Either flag puts the meeting in individual format. Individual
                             // meetings replace the heat table with 22 empty heats. In team format
-                            // the heats are left as the Scoreboard already creates them.
+                            // it gets 16 empty heats, as the Scoreboard creates them.
                             scoreboard.isIndividual = setupMessage.isIndividual || setupMessage.isPeterCraven;
                             scoreboard.isPeterCraven = setupMessage.isPeterCraven;
                             if (scoreboard.isIndividual)
@@ -44,6 +44,10 @@ namespace simSpeedwayScoreboard
                                 {
                                     scoreboard.Heats.Add(heatNumber, new Heat());
                                 }
+                            }
+                            else
+                            {
+                                scoreboard.Heats = new Scoreboard().Heats;
                             }
                             // The team must be filled in before HeatRiderLinker runs, because the
                             // linker reads riders through the teams' RiderLinks.
@@ -65,8 +69,7 @@ namespace simSpeedwayScoreboard
                             }
 
                             // The linker uses Add for each helmet colour. A second Setup message
-                            // in an individual meeting gets fresh heats first. In team format the
-                            // existing heats are kept, so Add meets keys that are already there.
+                            // gets fresh heats first, so Add meets no keys already there.
                             HeatRiderLinker(scoreboard);
                             scoreboard.isSetup = true;
                         }

@@ -24,6 +24,14 @@ namespace simSpeedwayScoreboard.Tests
             Assert.Empty(scoreboard.Heats[15].RiderIds);
             Assert.Empty(scoreboard.Heats[16].RiderIds);
             Assert.Equal("Home1", scoreboard.CurrentHeatRiders[HelmetColour.Red].Name);
+
+            // A second Setup corrects the lineup and relinks every heat.
+            var corrected = Meeting.TeamSetup();
+            corrected.HomeRiderLinks[1] = "H5";
+            scoreboard = new Meeting().Add(corrected).Generate();
+
+            Assert.Equal(new[] { "H5", "H2", "A1", "A2" }, scoreboard.Heats[1].RiderIds.Values);
+            Assert.Equal(16, scoreboard.Heats.Count);
         }
 
         [Theory]

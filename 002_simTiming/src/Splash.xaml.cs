@@ -23,16 +23,17 @@ namespace simTiming
             VersionLabel.Content = $"Version: {AuthSquirrel.VersionNumber}";
 
             // The continuation runs on a thread-pool thread, so UpdateAndValidateCompleted
-            // marshals itself back to the UI thread.
+            // marshals itself back to the UI thread. A faulted or cancelled task counts as not
+            // valid, so the status and the licence box are shown.
             AuthSquirrel.UpdateAndValidate(ReportProgress)
-                .ContinueWith(isValid => UpdateAndValidateCompleted(isValid.Result));
+                .ContinueWith(isValid => UpdateAndValidateCompleted(isValid.IsCompletedSuccessfully && isValid.Result));
 
             SetupBonjour();
         }
 
         private void SetupBonjour()
         {
-            var svc = new ServiceController("Bonjour Service");
+            using var svc = new ServiceController("Bonjour Service");
 
             try
             {
@@ -42,10 +43,11 @@ namespace simTiming
             }
             catch (Exception)
             {
-                new Process
+                using var installer = new Process
                 {
                     StartInfo = { FileName = "msiexec", Arguments = "/i \"Bonjour64.msi\" /passive" }
-                }.Start();
+                };
+                installer.Start();
             }
         }
 

@@ -441,9 +441,9 @@ namespace simSpeedwayScoreboard
             {
                 var previousHeat = scoreboard.Heats[scoreboard.CurrentHeatNumber - 1];
                 // The finishing time stored first in the previous heat's result tells us whether
-                // that heat has a result. Zero is read as no result yet, and then nothing counts
-                // as a celebration lap.
-                if (previousHeat.Result.First().Value.RaceTime != TimeSpan.Zero)
+                // that heat has a result. An empty result or zero is read as no result yet, and
+                // then nothing counts as a celebration lap.
+                if (previousHeat.Result.Any() && previousHeat.Result.First().Value.RaceTime != TimeSpan.Zero)
                 {
                     var passingTime = passingMessage.DateTime;
                     // The previous heat ended at its start time plus that first race time. For

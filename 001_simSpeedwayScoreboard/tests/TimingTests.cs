@@ -82,6 +82,11 @@ namespace simSpeedwayScoreboard.Tests
             Assert.Contains("Celebration lap ignored", heat.Information);
             Assert.Single(scoreboard.Riders.Single(x => x.RiderId == "H6").Laps[2]);
             Assert.Equal("A1", Assert.Single(heat.UnexpectedRiders).RiderId);
+
+            // A heat 1 result with every rider DNF gives no end, so nothing is ignored.
+            scoreboard = new Meeting().Result(1).Start(Meeting.T0.AddSeconds(140)).Pass(1006, 171).Generate();
+
+            Assert.Single(scoreboard.Riders.Single(x => x.RiderId == "H6").Laps[2]);
         }
 
         [Fact]
